@@ -1,0 +1,6 @@
+namespace Magical.Collaboration
+{
+    internal class Resources : Magical_Collaboration_Resources
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace Magical.MySite {
+	public enum Category {
+		None = 0,
+
+		Deployment = 100,
+		Administration = 200,
+		Provisioning = 300,
+		Configuration = 400,
+		WebPart = 500
+	}
+}

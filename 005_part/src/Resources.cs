@@ -1,0 +1,6 @@
+namespace Magical.Search
+{
+    internal class Resources : Magical_Search_Resources
+    {
+    }
+}
