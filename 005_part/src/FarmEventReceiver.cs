@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 
-using Prirolin.Extension;
 using Prirolin.SharePoint;
 
 using Microsoft.SharePoint;

@@ -1,6 +1,5 @@
 using System;
 
-using Prirolin.Extension;
 using Prirolin.SharePoint;
 
 using Microsoft.SharePoint;

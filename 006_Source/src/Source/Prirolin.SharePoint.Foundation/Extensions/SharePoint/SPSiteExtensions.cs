@@ -10,6 +10,11 @@ namespace Prirolin.SharePoint
     public static class SPSiteExtensions
     {
         /// <summary>
+        /// Specifies the name of the root web property that stores the type of the metadata provider
+        /// </summary>
+        private const string MetadataProviderKey = "SOLLAZA.MetadataProvider";
+
+        /// <summary>
         /// Rebases the url
         /// </summary>
         /// <returns>a string</returns>
@@ -132,6 +137,42 @@ namespace Prirolin.SharePoint
                 SPUserCollection tu = target.RootWeb.AssociatedVisitorGroup.Users;
                 su.Synchronize(tu, false);
             }
+        }
+
+        /// <summary>
+        /// Sets the metadata provider of the site collection
+        /// </summary>
+        /// <returns>true if changed, else false</returns>
+        /// <param name="site">SPSite instance</param>
+        /// <param name="provider">a type derived from <see cref="SiteMetadata"/></param>
+        public static bool SetMetadataProvider(this SPSite site, Type provider)
+        {
+            if (site == null)
+            {
+                throw new ArgumentNullException("site");
+            }
+
+            if (provider == null)
+            {
+                throw new ArgumentNullException("provider");
+            }
+
+            return site.RootWeb.Properties.Write(MetadataProviderKey, provider.AssemblyQualifiedName);
+        }
+
+        /// <summary>
+        /// Creates the metadata of the site collection through its metadata provider
+        /// </summary>
+        /// <returns>the metadata, or null if no provider is set</returns>
+        /// <param name="site">SPSite instance</param>
+        public static T GetMetadata<T>(this SPSite site) where T : SiteMetadata
+        {
+            if (site == null)
+            {
+                throw new ArgumentNullException("site");
+            }
+
+            return site.RootWeb.CreateObjectFromPropertyString<T>(MetadataProviderKey, site);
         }
 
         /// <summary>

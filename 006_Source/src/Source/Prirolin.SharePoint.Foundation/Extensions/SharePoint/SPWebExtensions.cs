@@ -142,7 +142,7 @@ namespace Prirolin.SharePoint
         /// <param name="web">target <see cref="SPWeb"/></param>
         /// <param name="templates">templates list</param>
         /// <returns>true if changed, else false</returns>
-        public static bool SetAvailableWebTemplates(this SPWeb web, string[] templates)
+        public static bool SetAvailableWebTemplates(this SPWeb web, params string[] templates)
         {
             if (web == null)
             {

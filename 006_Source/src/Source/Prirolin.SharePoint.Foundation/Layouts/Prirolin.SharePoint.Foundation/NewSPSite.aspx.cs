@@ -12,7 +12,6 @@ using Microsoft.SharePoint.Utilities;
 using Microsoft.SharePoint.WebControls;
 using Microsoft.SharePoint.WebPartPages;
 using Prirolin.Foundation;
-using Prirolin.Foundation.Extensions;
 using Encoding = System.Text.Encoding;
 
 namespace Prirolin.SharePoint.Layouts

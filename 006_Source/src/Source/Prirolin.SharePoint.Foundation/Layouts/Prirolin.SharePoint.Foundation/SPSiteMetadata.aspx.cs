@@ -9,7 +9,6 @@ using Microsoft.SharePoint;
 using Microsoft.SharePoint.WebControls;
 using Microsoft.SharePoint.WebPartPages;
 using Prirolin.Foundation;
-using Prirolin.Foundation.Extensions;
 
 namespace Prirolin.SharePoint.Layouts
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Web.UI.WebControls.WebParts;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.WebPartPages;
-using Prirolin.Foundation.Extensions;
 using WebPart = System.Web.UI.WebControls.WebParts.WebPart;
 
 namespace Prirolin.SharePoint

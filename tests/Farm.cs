@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using System.Management.Automation;
+using Microsoft.SharePoint;
+using Prirolin.SharePoint;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Magical.Tests
+{
+    /// <summary>Runs host script lines on the stand-in farm, as the example host does, and gives their output with the log.</summary>
+    static class Farm
+    {
+        static int applications;
+
+        public static string Run(params string[] lines)
+        {
+            var output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                new ScriptRunner(new[] { typeof(SPSite).Assembly, typeof(SiteMetadata).Assembly }, output).Run(new StringReader(string.Join("\n", lines)));
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString();
+        }
+
+        /// <summary>A new web application with its root site collection, owned by owner; gives its url.</summary>
+        public static string NewRootSite(params string[] lines)
+        {
+            string url = string.Format("http://test{0}/", ++applications);
+            Run("New-SPWebApplication -Name Test" + applications + " -Url " + url, "New-SPSite " + url + " -OwnerAlias owner -Name Root");
+            Run(lines);
+            return url;
+        }
+    }
+}
