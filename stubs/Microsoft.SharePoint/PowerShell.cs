@@ -285,6 +285,16 @@ namespace Microsoft.SharePoint.PowerShell
         }
     }
 
+    [Cmdlet(VerbsCommon.Get, "SPQuotaTemplate")]
+    class GetSPQuotaTemplate : SPCmdlet
+    {
+        protected override void InternalProcessRecord()
+        {
+            foreach (SPQuotaTemplate template in SPWebService.ContentService.QuotaTemplates)
+                WriteObject(template);
+        }
+    }
+
     [Cmdlet(VerbsCommon.Get, "SPWebApplication")]
     class GetSPWebApplication : SPCmdlet
     {
