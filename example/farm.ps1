@@ -11,3 +11,16 @@ Enable-SPFeature Magical.RecordCenter.Farm
 Enable-SPFeature Magical.Search.Farm
 Enable-SPFeature Prirolin.SharePoint.Server.Farm
 Get-SPQuotaTemplate
+
+# site features: a project site under sites/, customized, with its metadata provider, default quota, groups and the root's admins
+New-SPSite http://intranet/sites/alpha -OwnerAlias contoso\bob -Name "Alpha Project"
+New-SPUser -UserAlias contoso\carl -Web http://intranet/ -SiteCollectionAdmin
+Enable-SPFeature Magical.Collaboration.ProjectWebCustomization -Url http://intranet/sites/alpha
+New-SPListItem -Web http://intranet/sites/alpha -List Tasks -Title "Write the plan"
+Enable-SPFeature SOLLAZA.MetadataRequired -Url http://intranet/sites/alpha -Properties "MetadataProvider=Magical.Collaboration.ProjectMetadata, Magical.Collaboration"
+Enable-SPFeature SOLLAZA.QuotaAdmin -Url http://intranet/sites/alpha -Properties DefaultQuotaTemplate=Project
+Enable-SPFeature SOLLAZA.StandardGroups -Url http://intranet/sites/alpha
+Enable-SPFeature SOLLAZA.SynchronizeAdmins -Url http://intranet/sites/alpha
+Get-SPSite http://intranet/sites/alpha
+Get-SPWeb http://intranet/sites/alpha
+Invoke-WebRequest http://intranet/sites/alpha -User contoso\bob

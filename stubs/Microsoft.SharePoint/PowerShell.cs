@@ -200,6 +200,25 @@ namespace Microsoft.SharePoint.PowerShell
         }
     }
 
+    [Cmdlet(VerbsCommon.Set, "SPWeb")]
+    class SetSPWeb : SPCmdlet
+    {
+        [Parameter(Mandatory = true, Position = 0)]
+        public string Identity { get; set; }
+
+        /// <summary>Key=Value pairs for the web's AllProperties.</summary>
+        [Parameter(Mandatory = true)]
+        public string[] Properties { get; set; }
+
+        protected override void InternalProcessRecord()
+        {
+            SPWeb web = new SPSite(Identity).OpenWeb();
+            foreach (string[] property in Properties.Select(p => p.Split(new[] { '=' }, 2)))
+                web.AllProperties[property[0].Trim()] = property.Length > 1 ? property[1].Trim() : "";
+            web.Update();
+        }
+    }
+
     /// <summary>Enables or disables a feature at its scope: the farm, or the web application, site or web at the url.</summary>
     abstract class FeatureCmdlet : SPCmdlet
     {
