@@ -24,3 +24,11 @@ Enable-SPFeature SOLLAZA.SynchronizeAdmins -Url http://intranet/sites/alpha
 Get-SPSite http://intranet/sites/alpha
 Get-SPWeb http://intranet/sites/alpha
 Invoke-WebRequest http://intranet/sites/alpha -User contoso\bob
+
+# farm administration: the web application feature (web.config, site management job), provisioning settings, IIS binding
+Enable-SPFeature SOLLAZA.WebApplication -Url http://intranet/
+Set-SOLLAZASiteProvisioningSettings -WebApplication http://intranet/ -ActiveAuthenticationProvider "Prirolin.SharePoint.MemberSiteProvisioningAuthenticationProvider, Prirolin.SharePoint.Foundation, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null" -WebTemplates STS#0,MPS#0,BLOG#0
+Get-SOLLAZASiteProvisioningSettings -WebApplication http://intranet/
+Add-SOLLAZAIisBinding -WebApplication http://intranet/ -Zone Default -Protocol http -Port 8080 -HostName intranet.contoso.com
+Start-SPTimerJob sollaza-sitemanagement -WebApplication http://intranet/
+Get-SPWebApplication http://intranet/

@@ -29,10 +29,17 @@ namespace Magical.Tests
             return output.ToString();
         }
 
-        /// <summary>A new web application with its root site collection, owned by owner; gives its url.</summary>
+        /// <summary>The url the next web application gets.</summary>
+        public static string NextUrl
+        {
+            get { return string.Format("http://test{0}/", applications + 1); }
+        }
+
+        /// <summary>A new web application with its root site collection, owned by owner, then the lines; gives its url.</summary>
         public static string NewRootSite(params string[] lines)
         {
-            string url = string.Format("http://test{0}/", ++applications);
+            string url = NextUrl;
+            applications++;
             Run("New-SPWebApplication -Name Test" + applications + " -Url " + url, "New-SPSite " + url + " -OwnerAlias owner -Name Root");
             Run(lines);
             return url;

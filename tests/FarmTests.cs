@@ -37,7 +37,7 @@ namespace Magical.Tests
             SPQuotaTemplate project = SPWebService.ContentService.QuotaTemplates["Project"];
             Reactivate("Magical.Collaboration.Farm");
 
-            Assert.Single(SPWebService.ContentService.QuotaTemplates.Where(t => t.Name == "Project"));
+            Assert.Single(SPWebService.ContentService.QuotaTemplates, t => t.Name == "Project");
             SPQuotaTemplate again = SPWebService.ContentService.QuotaTemplates["Project"];
             Assert.Equal(project.QuotaID, again.QuotaID);
             Assert.Equal(1500L * 1048576, again.StorageMaximumLevel);

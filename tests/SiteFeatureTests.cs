@@ -20,7 +20,7 @@ namespace Magical.Tests
 
             SPWeb web = new SPSite(url).RootWeb;
             foreach (string title in StandardLists)
-                Assert.Single(web.Lists.Where(l => l.Title == title));
+                Assert.Single(web.Lists, l => l.Title == title);
             SPFile home = web.GetFile(web.RootFolder.WelcomePage);
             string wiki = (string)home.Item[SPBuiltInFieldId.WikiField];
             var parts = home.GetLimitedWebPartManager(PersonalizationScope.Shared).WebParts.ToDictionary(p => p.Title, p => wiki.IndexOf("div_" + p.ID.Substring(2).Replace('_', '-')));

@@ -120,6 +120,11 @@ namespace Microsoft.SharePoint.Administration
         {
         }
 
+        public override string ToString()
+        {
+            return Name;
+        }
+
         public virtual SPPersistedObject Clone()
         {
             SPPersistedObject copy = (SPPersistedObject)MemberwiseClone();

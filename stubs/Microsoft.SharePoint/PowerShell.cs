@@ -143,11 +143,19 @@ namespace Microsoft.SharePoint.PowerShell
         [Parameter]
         public uint Language { get; set; }
 
+        [Parameter]
+        public string QuotaTemplate { get; set; }
+
         protected override void InternalProcessRecord()
         {
             Uri url = new Uri(Url);
             SPWebApplication application = new SPWebApplicationPipeBind(Url).Read();
+            SPQuotaTemplate quota = QuotaTemplate == null ? null : SPWebService.ContentService.QuotaTemplates[QuotaTemplate];
+            if (QuotaTemplate != null && quota == null)
+                throw new SPException(string.Format("The quota template {0} does not exist.", QuotaTemplate));
             SPSite site = SPSite.Create(application, url.AbsolutePath, Name ?? "", "", Language == 0 ? 1033 : Language, Template, OwnerAlias, SecondaryOwnerAlias);
+            if (quota != null)
+                site.Quota.QuotaID = quota.QuotaID;
             WriteObject(site.Url);
         }
     }

@@ -130,7 +130,7 @@ namespace Prirolin.SharePoint
 			_authenticationProvidersList = _authenticationProvidersEncoded.CreateList(Seperator);
 			_webTemplatesList = _webTemplatesEncoded.CreateList(Seperator);
 
-			_authenticationProvidersList.AddRange(DefaultAuthenticationProvidersList);
+			_authenticationProvidersList.AddRange(DefaultAuthenticationProvidersList.Except(_authenticationProvidersList).ToList());
 		}
 
 		internal static SiteProvisioningSettings Create(SPWebApplication application)
