@@ -1,5 +1,6 @@
 // The host's browser: sends a request through the hosted ASP.NET with SPContext set from its url and user.
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
@@ -60,7 +61,8 @@ namespace Magical.Host
             SPContext.Current = context;
             try
             {
-                HttpRuntime.ProcessRequest(request);
+                var worker = new Thread(() => HttpRuntime.ProcessRequest(request));
+                worker.Start();
                 request.Done.WaitOne();
             }
             finally
@@ -79,9 +81,11 @@ namespace Magical.Host
         string FormBody()
         {
             var form = new NameValueCollection();
+            var names = new List<string>();
             foreach (Match m in field.Matches(lastPage))
             {
                 string attributes = m.Groups[2].Value, type = Attribute(attributes, "type") ?? "text", name = Attribute(attributes, "name");
+                names.Add(name);
                 if (name == null || Regex.IsMatch(type, "^(submit|button|image|reset)$", RegexOptions.IgnoreCase) || (type == "checkbox" && !attributes.Contains("checked")))
                     continue;
                 if (m.Groups[1].Value == "select")
@@ -98,7 +102,7 @@ namespace Magical.Host
 
             NameValueCollection body = HttpUtility.ParseQueryString(Body ?? string.Empty);
             foreach (string key in body.AllKeys.Where(k => k != null))
-                form[form.AllKeys.FirstOrDefault(k => k == key || k.EndsWith("$" + key)) ?? key] = body[key];
+                form[names.FirstOrDefault(k => k == key || (k != null && k.EndsWith("$" + key))) ?? key] = body[key];
             return string.Join("&", form.AllKeys.Select(k => HttpUtility.UrlEncode(k) + "=" + HttpUtility.UrlEncode(form[k])));
         }
 

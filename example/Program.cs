@@ -14,22 +14,28 @@ namespace Magical.Host
         /// <summary>Runs the script given as argument, or standard input, in the hosted farm.</summary>
         public static void Main(string[] args)
         {
+            string script = args.Length > 0 ? File.ReadAllText(args[0]) : Console.In.ReadToEnd();
+            Start().Run(script, Console.Out);
+        }
+
+        /// <summary>Lays out the hive's bin/ from the build output and hosts ASP.NET over the hive.</summary>
+        public static Program Start()
+        {
             string hive = AppDomain.CurrentDomain.BaseDirectory;
             string bin = Directory.CreateDirectory(Path.Combine(hive, "bin")).FullName;
             foreach (string file in Directory.GetFiles(hive, "*.dll").Concat(Directory.GetFiles(hive, "*.exe")))
                 File.Copy(file, Path.Combine(bin, Path.GetFileName(file)), true);
 
-            string script = args.Length > 0 ? File.ReadAllText(args[0]) : Console.In.ReadToEnd();
-            var host = (Program)ApplicationHost.CreateApplicationHost(typeof(Program), "/", hive);
-            host.Run(script);
+            return (Program)ApplicationHost.CreateApplicationHost(typeof(Program), "/", hive);
         }
 
         /// <summary>Inside the ASP.NET application: the cmdlets of every assembly in bin/, as snap-ins registered with the farm.</summary>
-        public void Run(string script)
+        public void Run(string script, TextWriter output)
         {
+            Console.SetOut(output);
             var snapIns = Directory.GetFiles(HttpRuntime.BinDirectory, "*.dll").Select(f => Assembly.Load(AssemblyName.GetAssemblyName(f))).ToList();
             snapIns.Add(typeof(Program).Assembly);
-            new ScriptRunner(snapIns, Console.Out).Run(new StringReader(script));
+            new ScriptRunner(snapIns, output).Run(new StringReader(script));
         }
 
         public override object InitializeLifetimeService()

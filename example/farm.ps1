@@ -32,3 +32,17 @@ Get-SOLLAZASiteProvisioningSettings -WebApplication http://intranet/
 Add-SOLLAZAIisBinding -WebApplication http://intranet/ -Zone Default -Protocol http -Port 8080 -HostName intranet.contoso.com
 Start-SPTimerJob sollaza-sitemanagement -WebApplication http://intranet/
 Get-SPWebApplication http://intranet/
+
+# pages: a member creates a project site through NewSPSite; its owner completes the site information first
+Enable-SPFeature SOLLAZA.StandardGroups -Url http://intranet/
+New-SPUser -UserAlias contoso\mia -Web http://intranet/ -Group "Intranet Members"
+Invoke-WebRequest http://intranet/_layouts/SOLLAZA/NewSPSite.aspx -User contoso\mia
+Invoke-WebRequest http://intranet/_layouts/SOLLAZA/NewSPSite.aspx -User contoso\mia -Method Post -Body "TxtSiteTitle=Beta Project&TxtSiteUrl=beta&SelectedTemplate=STS#0&BtnCreateSite=Create"
+Enable-SPFeature SOLLAZA.StandardGroups -Url http://intranet/sites/beta
+Enable-SPFeature SOLLAZA.MetadataRequired -Url http://intranet/sites/beta -Properties "MetadataProvider=Magical.Collaboration.ProjectMetadata, Magical.Collaboration"
+Enable-SPFeature Magical.Collaboration.ProjectWebCustomization -Url http://intranet/sites/beta
+Enable-SPFeature SOLLAZA.MetadataRedirect -Url http://intranet/sites/beta
+Invoke-WebRequest http://intranet/sites/beta -User contoso\mia
+Invoke-WebRequest http://intranet/sites/beta/_layouts/SOLLAZA/SPSiteMetadata.aspx?First=1 -User contoso\mia
+Invoke-WebRequest http://intranet/sites/beta/_layouts/SOLLAZA/SPSiteMetadata.aspx?First=1 -User contoso\mia -Method Post -Body "ProjectNumberTextBox=P-4711&BtnCreateSite=OK"
+Get-SPWeb http://intranet/sites/beta

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Management.Automation;
+using Magical.Host;
 using Microsoft.SharePoint;
 using Prirolin.SharePoint;
 
@@ -11,7 +12,8 @@ namespace Magical.Tests
     /// <summary>Runs host script lines on the stand-in farm, as the example host does, and gives their output with the log.</summary>
     static class Farm
     {
-        static int applications;
+        static int applications, hostedApplications;
+        static Program host;
 
         public static string Run(params string[] lines)
         {
@@ -27,6 +29,24 @@ namespace Magical.Tests
                 Console.SetOut(console);
             }
             return output.ToString();
+        }
+
+        /// <summary>Runs the lines in the host example's ASP.NET application, whose farm serves Invoke-WebRequest.</summary>
+        public static string Host(params string[] lines)
+        {
+            host = host ?? Program.Start();
+            var output = new StringWriter();
+            host.Run(string.Join("\n", lines), output);
+            return output.ToString();
+        }
+
+        /// <summary>A new web application of the hosted farm, with its root site collection owned by owner and its groups; gives its url.</summary>
+        public static string NewHostedRootSite()
+        {
+            string url = string.Format("http://pages{0}/", ++hostedApplications);
+            Host("New-SPWebApplication -Name Pages" + hostedApplications + " -Url " + url, "New-SPSite " + url + " -OwnerAlias owner -SecondaryOwnerAlias second -Name Root",
+                "Enable-SPFeature SOLLAZA.StandardGroups -Url " + url);
+            return url;
         }
 
         /// <summary>The url the next web application gets.</summary>

@@ -37,6 +37,11 @@ namespace Microsoft.SharePoint.WebControls
     /// <summary>Accepts a name for a site's url: no characters a url cannot hold, no leading or trailing dot.</summary>
     public class UrlNameValidator : BaseValidator
     {
+        public UrlNameValidator()
+        {
+            ErrorMessage = "The URL name holds characters that a URL cannot hold.";
+        }
+
         protected override bool EvaluateIsValid()
         {
             string name = GetControlValidationValue(ControlToValidate);
