@@ -46,3 +46,9 @@ Invoke-WebRequest http://intranet/sites/beta -User contoso\mia
 Invoke-WebRequest http://intranet/sites/beta/_layouts/SOLLAZA/SPSiteMetadata.aspx?First=1 -User contoso\mia
 Invoke-WebRequest http://intranet/sites/beta/_layouts/SOLLAZA/SPSiteMetadata.aspx?First=1 -User contoso\mia -Method Post -Body "ProjectNumberTextBox=P-4711&BtnCreateSite=OK"
 Get-SPWeb http://intranet/sites/beta
+
+# scripts and the e-mail link service: Beta's Tasks list (its id is the same in every run), two of its items
+New-SPListItem -Web http://intranet/sites/beta -List Tasks -Title "Kick-off"
+New-SPListItem -Web http://intranet/sites/beta -List Tasks -Title "Review"
+New-SPListItem -Web http://intranet/sites/beta -List Tasks -Title "Launch"
+Invoke-WebRequest "http://intranet/sites/beta/_vti_bin/SOLLAZA/JavaScriptSupport.svc/CreateLinkEmailBody?l=03df0379-c198-29c6-8c76-68dfea653c54&ids=1,3" -User contoso\mia

@@ -202,7 +202,9 @@ namespace Microsoft.SharePoint
     {
         internal SPList(SPWeb web, string title, string description, string url, SPListTemplateType template)
         {
-            ID = Guid.NewGuid();
+            // the same list of the same web gets the same id in every run of a script
+            using (var md5 = System.Security.Cryptography.MD5.Create())
+                ID = new Guid(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(web.Url + "/" + url)));
             ParentWeb = web;
             Title = title;
             Description = description;

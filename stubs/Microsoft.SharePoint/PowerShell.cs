@@ -382,7 +382,7 @@ namespace Microsoft.SharePoint.PowerShell
                 web.Url,
                 web.Title,
                 Features = web.Features.Select(f => f.Definition.DisplayName),
-                Lists = web.Lists.Select(l => string.Format("{0} ({1} items)", l.Title, l.Items.Count)),
+                Lists = web.Lists.Select(l => string.Format("{0} ({1} items) {2}", l.Title, l.Items.Count, l.ID)),
                 Users = web.SiteUsers.Select(u => u.LoginName),
                 Groups = web.SiteGroups.Select(g => string.Format("{0} [{1}]", g.Name, string.Join(" ", g.Users.Select(u => u.LoginName)))),
                 AssociatedGroups = new[] { web.AssociatedOwnerGroup, web.AssociatedMemberGroup, web.AssociatedVisitorGroup }.Where(g => g != null).Select(g => g.Name),

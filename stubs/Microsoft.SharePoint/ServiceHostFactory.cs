@@ -10,7 +10,7 @@ namespace Microsoft.SharePoint.Client.Services
     {
         public override ServiceHostBase CreateServiceHost(string constructorString, Uri[] baseAddresses)
         {
-            return new WebServiceHost(Type.GetType(constructorString, true), baseAddresses);
+            return new WebServiceHost(System.Web.Compilation.BuildManager.GetType(constructorString, true), baseAddresses);
         }
     }
 }
