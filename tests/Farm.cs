@@ -17,18 +17,7 @@ namespace Magical.Tests
 
         public static string Run(params string[] lines)
         {
-            var output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try
-            {
-                new ScriptRunner(new[] { typeof(SPSite).Assembly, typeof(SiteMetadata).Assembly }, output).Run(new StringReader(string.Join("\n", lines)));
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            return output.ToString();
+            return Log(() => new ScriptRunner(new[] { typeof(SPSite).Assembly, typeof(SiteMetadata).Assembly }, Console.Out).Run(new StringReader(string.Join("\n", lines))));
         }
 
         /// <summary>Runs the lines in the host example's ASP.NET application, whose farm serves Invoke-WebRequest.</summary>
@@ -53,6 +42,23 @@ namespace Magical.Tests
         public static string NextUrl
         {
             get { return string.Format("http://test{0}/", applications + 1); }
+        }
+
+        /// <summary>What the action writes to the log.</summary>
+        public static string Log(Action action)
+        {
+            var output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString();
         }
 
         /// <summary>A new web application with its root site collection, owned by owner, then the lines; gives its url.</summary>

@@ -119,7 +119,7 @@ namespace Microsoft.SharePoint
         {
             XElement schema = XElement.Parse(schemaXml);
             var field = new SPField(new Guid((string)schema.Attribute("ID")), (string)schema.Attribute("Name"), (string)schema.Attribute("DisplayName"), (string)schema.Attribute("Type"));
-            if (Contains(field.Id))
+            if (fields.Any(f => f.Id == field.Id || f.InternalName == field.InternalName))
                 throw new SPException(string.Format("A duplicate field name \"{0}\" was found.", field.InternalName));
             fields.Add(field);
             if (addToDefaultView && list != null)
