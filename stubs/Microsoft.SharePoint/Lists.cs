@@ -260,14 +260,6 @@ namespace Microsoft.SharePoint
             return new SPListItem(list);
         }
 
-        public SPListItem GetItemById(int id)
-        {
-            SPListItem item = Items.FirstOrDefault(i => i.ID == id);
-            if (item == null)
-                throw new ArgumentException("Item does not exist. It may have been deleted by another user.");
-            return item;
-        }
-
         public IEnumerator<SPListItem> GetEnumerator() { return Items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }

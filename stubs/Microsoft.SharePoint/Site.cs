@@ -183,7 +183,7 @@ namespace Microsoft.SharePoint
 
         internal static IEnumerable<SPWebTemplate> All(uint lcid)
         {
-            return templates.Select(t => t.Split('|')).Select(t => new SPWebTemplate { Name = t[0], Title = t[1], DisplayCategory = t[2], Description = t[3], Lcid = lcid });
+            return templates.Select(t => t.Split('|')).Select(t => new SPWebTemplate { Name = t[0], Title = t[1], DisplayCategory = t[2], Description = t[3] });
         }
 
         public string Name { get; private set; }
@@ -191,7 +191,6 @@ namespace Microsoft.SharePoint
         public string Description { get; private set; }
         public string DisplayCategory { get; private set; }
         public bool IsSubWebOnly { get { return false; } }
-        public uint Lcid { get; private set; }
     }
 
     public class SPWebTemplateCollection : IEnumerable<SPWebTemplate>

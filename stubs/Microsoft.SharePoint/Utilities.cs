@@ -96,11 +96,6 @@ namespace Microsoft.SharePoint.Utilities
         {
             return HttpUtility.JavaScriptStringEncode(scriptLiteralToEncode);
         }
-
-        public static string HtmlEncode(string html)
-        {
-            return HttpUtility.HtmlEncode(html);
-        }
     }
 
     public static class SPEncode

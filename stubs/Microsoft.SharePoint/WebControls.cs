@@ -119,7 +119,6 @@ namespace Microsoft.SharePoint.WebControls
         }
 
         public string LeadingHTML { get; set; }
-        public string TrailingHTML { get; set; }
 
         public void Begin()
         {

@@ -31,20 +31,18 @@ namespace Microsoft.Web.Administration
 
     public class Site
     {
-        internal Site(string name, string physicalPath)
+        internal Site(string name)
         {
             Name = name;
-            PhysicalPath = physicalPath;
             Bindings = new BindingCollection();
         }
 
         public string Name { get; private set; }
-        public string PhysicalPath { get; private set; }
         public BindingCollection Bindings { get; private set; }
 
         internal Site Copy()
         {
-            var copy = new Site(Name, PhysicalPath);
+            var copy = new Site(Name);
             foreach (Binding binding in Bindings)
                 copy.Bindings.Add(binding.BindingInformation, binding.Protocol);
             return copy;
@@ -64,7 +62,7 @@ namespace Microsoft.Web.Administration
         {
             if (this[name] != null)
                 throw new ArgumentException(string.Format("Cannot add duplicate collection entry of type 'site' with unique key attribute 'name' set to '{0}'", name));
-            var site = new Site(name, physicalPath);
+            var site = new Site(name);
             site.Bindings.Add(bindingInformation, bindingProtocol);
             Sites.Add(site);
             return site;

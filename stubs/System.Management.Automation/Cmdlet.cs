@@ -34,7 +34,6 @@ namespace System.Management.Automation
         public const string Add = "Add";
         public const string Get = "Get";
         public const string New = "New";
-        public const string Remove = "Remove";
         public const string Set = "Set";
     }
 
@@ -68,11 +67,9 @@ namespace System.Management.Automation
         public ErrorRecord(Exception exception, string errorId, ErrorCategory errorCategory, object targetObject)
         {
             Exception = exception;
-            CategoryInfo = errorCategory;
         }
 
         public Exception Exception { get; private set; }
-        public ErrorCategory CategoryInfo { get; private set; }
     }
 
     public class RuntimeException : Exception
