@@ -33,6 +33,7 @@ namespace Microsoft.SharePoint.Administration
         class Record
         {
             public Type Type;
+            public string Name;
             public Guid Id;
             public int Version;
             public Dictionary<FieldInfo, object> Fields;
@@ -61,7 +62,12 @@ namespace Microsoft.SharePoint.Administration
             Id = Guid.NewGuid();
         }
 
-        string Key { get { return Parent.Id + "/" + Name; } }
+        string Key { get { return KeyOf(Parent.Id, Name); } }
+
+        static string KeyOf(Guid parentId, string name)
+        {
+            return parentId + "/" + name;
+        }
 
         static IEnumerable<FieldInfo> PersistedFields(Type type)
         {
@@ -80,6 +86,7 @@ namespace Microsoft.SharePoint.Administration
             store[Key] = new Record
             {
                 Type = GetType(),
+                Name = Name,
                 Id = Id,
                 Version = ++version,
                 Fields = PersistedFields(GetType()).ToDictionary(f => f, f => f.GetValue(this)),
@@ -95,7 +102,7 @@ namespace Microsoft.SharePoint.Administration
         public T GetChild<T>(string name) where T : SPPersistedObject
         {
             Record r;
-            if (!store.TryGetValue(Id + "/" + name, out r) || !typeof(T).IsAssignableFrom(r.Type))
+            if (!store.TryGetValue(KeyOf(Id, name), out r) || !typeof(T).IsAssignableFrom(r.Type))
                 return null;
 
             T child = (T)Activator.CreateInstance(r.Type, true);
@@ -112,8 +119,8 @@ namespace Microsoft.SharePoint.Administration
 
         internal IEnumerable<SPPersistedObject> Children()
         {
-            foreach (var r in store.Where(s => s.Key.StartsWith(Id + "/")).ToList())
-                yield return GetChild<SPPersistedObject>(r.Key.Substring(r.Key.IndexOf('/') + 1));
+            foreach (string name in store.Where(s => s.Key == KeyOf(Id, s.Value.Name)).Select(s => s.Value.Name).ToList())
+                yield return GetChild<SPPersistedObject>(name);
         }
 
         protected virtual void OnDeserialization()
@@ -198,8 +205,7 @@ namespace Microsoft.SharePoint.Administration
         /// <summary>Gives the uri on the address its web application has for the zone.</summary>
         public Uri RebaseUriWithAlternateUri(Uri uri, SPUrlZone zone)
         {
-            SPAlternateUrl match;
-            SPWebApplication application = SPWebApplication.Lookup(uri, out match);
+            SPWebApplication application = SPWebApplication.Lookup(uri);
             if (application == null)
                 return uri;
 
@@ -231,7 +237,7 @@ namespace Microsoft.SharePoint.Administration
             foreach (SPWebApplication application in WebApplications)
             {
                 var config = new XmlDocument();
-                config.LoadXml(application.OriginalWebConfig);
+                config.LoadXml(SPWebApplication.WebConfig);
                 foreach (SPWebConfigModification modification in application.WebConfigModifications.OrderBy(m => m.Sequence))
                 {
                     XmlElement node = config.SelectSingleNode(modification.Path) as XmlElement;
@@ -268,7 +274,7 @@ namespace Microsoft.SharePoint.Administration
 
     public class SPWebApplication : SPPersistedObject
     {
-        const string WebConfig =
+        internal const string WebConfig =
             "<configuration><appSettings /><SharePoint><SafeControls /></SharePoint>" +
             "<system.web><compilation><expressionBuilders /></compilation><httpModules /><httpHandlers /></system.web></configuration>";
 
@@ -287,7 +293,6 @@ namespace Microsoft.SharePoint.Administration
 
             DirectoryInfo path = Directory.CreateDirectory(System.IO.Path.Combine(SPUtility.Hive, "..", "inetpub", "VirtualDirectories", name));
             IisSettings = new Dictionary<SPUrlZone, SPIisSettings> { { SPUrlZone.Default, new SPIisSettings { ServerComment = name, Path = path } } };
-            OriginalWebConfig = WebConfig;
             File.WriteAllText(WebConfigPath, WebConfig);
 
             foreach (SPServer server in SPFarm.Local.Servers)
@@ -299,7 +304,6 @@ namespace Microsoft.SharePoint.Administration
             SPWebService.ContentService.WebApplications.Add(this);
         }
 
-        internal string OriginalWebConfig { get; private set; }
         internal string WebConfigPath { get { return System.IO.Path.Combine(IisSettings[SPUrlZone.Default].Path.FullName, "web.config"); } }
 
         public List<SPAlternateUrl> AlternateUrls { get; private set; }

@@ -89,14 +89,16 @@ namespace Microsoft.SharePoint
             if (string.IsNullOrEmpty(loginName))
                 throw new ArgumentNullException("loginName");
 
-            SPUser user = group == null ? FindUser(loginName) : null;
-            if (group != null)
+            SPUser user;
+            if (group == null)
+            {
+                user = FindUser(loginName) ?? new SPUser(web, loginName) { Email = email, Name = name ?? loginName };
+            }
+            else
             {
                 web.SiteUsers.Add(loginName, email, name, notes);
                 user = web.SiteUsers[loginName];
             }
-            if (user == null)
-                user = new SPUser(web, loginName) { Email = email, Name = name ?? loginName };
             if (!users.Contains(user))
                 users.Add(user);
         }

@@ -105,7 +105,7 @@ namespace Microsoft.SharePoint
                 throw new SPException(string.Format("Another site already exists at {0}. Delete this site before attempting to create a new site with the same URL.", url));
             if (string.IsNullOrEmpty(ownerLogin))
                 throw new ArgumentNullException("ownerLogin");
-            SPWebTemplate template = SPWebTemplate.All(lcid).FirstOrDefault(t => string.Equals(t.Name, webTemplate ?? "STS#0", StringComparison.OrdinalIgnoreCase));
+            SPWebTemplate template = SPWebTemplate.All.FirstOrDefault(t => string.Equals(t.Name, webTemplate ?? "STS#0", StringComparison.OrdinalIgnoreCase));
             if (template == null)
                 throw new SPException(string.Format("The template {0} is not available.", webTemplate));
 
@@ -148,7 +148,7 @@ namespace Microsoft.SharePoint
 
         public SPWebTemplateCollection GetWebTemplates(uint lcid)
         {
-            return new SPWebTemplateCollection(SPWebTemplate.All(lcid));
+            return new SPWebTemplateCollection(SPWebTemplate.All);
         }
 
         public SPSite SelfServiceCreateSite(string url, string title, string description, uint nLCID, string webTemplate, string ownerLogin, string ownerName, string ownerEmail, string contactLogin, string contactName, string contactEmail)
@@ -181,9 +181,9 @@ namespace Microsoft.SharePoint
             "SRCHCEN#0|Enterprise Search Center|Enterprise|A site for delivering the search experience."
         };
 
-        internal static IEnumerable<SPWebTemplate> All(uint lcid)
+        internal static IEnumerable<SPWebTemplate> All
         {
-            return templates.Select(t => t.Split('|')).Select(t => new SPWebTemplate { Name = t[0], Title = t[1], DisplayCategory = t[2], Description = t[3] });
+            get { return templates.Select(t => t.Split('|')).Select(t => new SPWebTemplate { Name = t[0], Title = t[1], DisplayCategory = t[2], Description = t[3] }); }
         }
 
         public string Name { get; private set; }
@@ -306,7 +306,7 @@ namespace Microsoft.SharePoint
 
         public SPWebTemplateCollection GetAvailableWebTemplates(uint lcid)
         {
-            return new SPWebTemplateCollection(availableTemplates ?? SPWebTemplate.All(lcid));
+            return new SPWebTemplateCollection(availableTemplates ?? SPWebTemplate.All);
         }
 
         public void SetAvailableWebTemplates(Collection<SPWebTemplate> templates, uint lcid)
