@@ -5,6 +5,7 @@ namespace Magical.Tests
     public class PageTests
     {
         const string Members = "Prirolin.SharePoint.MemberSiteProvisioningAuthenticationProvider, Prirolin.SharePoint.Foundation, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null";
+        const string Everyone = "Prirolin.SharePoint.EveryoneSiteProvisioningAuthenticationProvider, Prirolin.SharePoint.Foundation, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null";
 
         static string MembersMayCreate(string root, string templates)
         {
@@ -46,6 +47,18 @@ namespace Magical.Tests
             Assert.Contains("Owner                        : mia", output);
             Assert.Contains("SecondaryContact             : second", output);
             Assert.Contains("Template                     : MPS#0", output);
+
+            // under the Everyone provider a user the root does not know creates a site they own; an unknown owner typed by hand is refused
+            root = Farm.NewHostedRootSite();
+            page = "Invoke-WebRequest " + root + "_layouts/SOLLAZA/NewSPSite.aspx -User anyone";
+            output = Farm.Host(string.Format("Set-SOLLAZASiteProvisioningSettings -WebApplication {0} -ActiveAuthenticationProvider \"{1}\" -WebTemplates STS#0,BLOG#0", root, Everyone), page,
+                page + " -Method Post -Body \"TxtSiteTitle=Blog&TxtSiteUrl=blog&SelectedTemplate=BLOG#0&PeOwner=nobody&BtnCreateSite=Create\"",
+                page + " -Method Post -Body \"PeOwner=anyone&BtnCreateSite=Create\"", "Get-SPSite " + root + "sites/blog");
+            Assert.DoesNotContain("No exact match was found: anyone", output);
+            Assert.Contains("No exact match was found: nobody", output);
+            Assert.Contains("Location   : " + root + "sites/blog", output);
+            Assert.Contains("Owner                        : anyone", output);
+            Assert.Contains("Template                     : BLOG#0", output);
         }
 
         [Fact]

@@ -74,8 +74,10 @@ namespace Microsoft.SharePoint.WebControls
 
         public void Validate()
         {
+            // the site's users, and the account of the request, which the directory always knows
             SPUserCollection users = SPContext.Current.Web.SiteUsers;
-            string[] unknown = (CommaSeparatedAccounts ?? "").Split(',').Select(a => a.Trim()).Where(a => a.Length > 0 && users.FindUser(a) == null).ToArray();
+            string[] unknown = (CommaSeparatedAccounts ?? "").Split(',').Select(a => a.Trim())
+                .Where(a => a.Length > 0 && users.FindUser(a) == null && !string.Equals(a, SPContext.Current.LoginName, StringComparison.OrdinalIgnoreCase)).ToArray();
             IsValid = unknown.Length == 0;
             ErrorMessage = IsValid ? null : "No exact match was found: " + string.Join(", ", unknown);
         }
