@@ -7,9 +7,9 @@ namespace Magical.Tests
         const string Members = "Prirolin.SharePoint.MemberSiteProvisioningAuthenticationProvider, Prirolin.SharePoint.Foundation, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null";
         const string Everyone = "Prirolin.SharePoint.EveryoneSiteProvisioningAuthenticationProvider, Prirolin.SharePoint.Foundation, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null";
 
-        static string MembersMayCreate(string root, string templates)
+        static string ProviderMayCreate(string provider, string root, string templates)
         {
-            return string.Format("Set-SOLLAZASiteProvisioningSettings -WebApplication {0} -ActiveAuthenticationProvider \"{1}\" -WebTemplates {2}", root, Members, templates);
+            return string.Format("Set-SOLLAZASiteProvisioningSettings -WebApplication {0} -ActiveAuthenticationProvider \"{1}\" -WebTemplates {2}", root, provider, templates);
         }
 
         /// <summary>A project site under the root, owned by mia with vic as visitor, that requires its metadata.</summary>
@@ -36,7 +36,7 @@ namespace Magical.Tests
         public void NewSitePageCreatesTheSiteWithItsTemplateOwnerAndTheRootsSecondaryContact()
         {
             string root = Farm.NewHostedRootSite(), page = "Invoke-WebRequest " + root + "_layouts/SOLLAZA/NewSPSite.aspx -User mia";
-            string output = Farm.Host("New-SPUser -UserAlias mia -Web " + root + " -Group \"Root Members\"", MembersMayCreate(root, "STS#0,MPS#0"), page,
+            string output = Farm.Host("New-SPUser -UserAlias mia -Web " + root + " -Group \"Root Members\"", ProviderMayCreate(Members, root, "STS#0,MPS#0"), page,
                 page + " -Method Post -Body \"TxtSiteTitle=Alpha&TxtSiteUrl=alpha&SelectedTemplate=MPS#0&BtnCreateSite=Create\"", "Get-SPSite " + root + "sites/alpha");
 
             Assert.Contains("<a href=\"javascript:ShowWebTemplates('1','Meetings')\">Meetings</a>", output);
@@ -51,7 +51,7 @@ namespace Magical.Tests
             // under the Everyone provider a user the root does not know creates a site they own; an unknown owner typed by hand is refused
             root = Farm.NewHostedRootSite();
             page = "Invoke-WebRequest " + root + "_layouts/SOLLAZA/NewSPSite.aspx -User anyone";
-            output = Farm.Host(string.Format("Set-SOLLAZASiteProvisioningSettings -WebApplication {0} -ActiveAuthenticationProvider \"{1}\" -WebTemplates STS#0,BLOG#0", root, Everyone), page,
+            output = Farm.Host(ProviderMayCreate(Everyone, root, "STS#0,BLOG#0"), page,
                 page + " -Method Post -Body \"TxtSiteTitle=Blog&TxtSiteUrl=blog&SelectedTemplate=BLOG#0&PeOwner=nobody&BtnCreateSite=Create\"",
                 page + " -Method Post -Body \"PeOwner=anyone&BtnCreateSite=Create\"", "Get-SPSite " + root + "sites/blog");
             Assert.DoesNotContain("No exact match was found: anyone", output);
@@ -67,7 +67,7 @@ namespace Magical.Tests
             string root = Farm.NewHostedRootSite(), page = "Invoke-WebRequest " + root + "_layouts/SOLLAZA/NewSPSite.aspx -User ";
             Assert.Contains("Location   : " + root + "_layouts/Error.aspx?ErrorText=Self-service site creation is not configured", Farm.Host(page + "mia"));
 
-            Farm.Host("New-SPUser -UserAlias mia -Web " + root + " -Group \"Root Members\"", MembersMayCreate(root, "STS#0"), "New-SPSite " + root + "sites/taken -OwnerAlias mia");
+            Farm.Host("New-SPUser -UserAlias mia -Web " + root + " -Group \"Root Members\"", ProviderMayCreate(Members, root, "STS#0"), "New-SPSite " + root + "sites/taken -OwnerAlias mia");
             Assert.Contains("Location   : " + root + "_layouts/AccessDenied.aspx", Farm.Host(page + "vic"));
             Assert.Contains("<li>You must specify a title for the site.</li>", Farm.Host(page + "mia", page + "mia -Method Post -Body \"TxtSiteUrl=beta&BtnCreateSite=Create\""));
             Assert.Contains("Location   : " + root + "_layouts/Error.aspx?ErrorText=The site collection could not be created: Another%20site%20already%20exists",
