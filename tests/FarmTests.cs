@@ -35,7 +35,7 @@ namespace Magical.Tests
         {
             Reactivate("Magical.Collaboration.Farm");
             SPQuotaTemplate project = SPWebService.ContentService.QuotaTemplates["Project"];
-            Reactivate("Magical.Collaboration.Farm");
+            Assert.DoesNotContain("ERROR", Reactivate("Magical.Collaboration.Farm"));
 
             Assert.Single(SPWebService.ContentService.QuotaTemplates, t => t.Name == "Project");
             SPQuotaTemplate again = SPWebService.ContentService.QuotaTemplates["Project"];

@@ -235,7 +235,7 @@ namespace Magical.Tests
 
             SPWeb web = new SPSite(Farm.NewRootSite()).RootWeb;
             Assert.True(web.Properties.Write("Tests.Case", "Value"));
-            Assert.False(web.Properties.Write("Tests.Case", "VALUE"));
+            Assert.False(web.Properties.Write("Tests.Case", "Value"));
             Assert.Equal("none", web.Properties.Read("Tests.Missing", "none"));
 
             SiteProvisioningSettings settings = web.Site.WebApplication.GetSiteProvisioningSettings();
@@ -244,7 +244,7 @@ namespace Magical.Tests
 
             var properties = new SPFeaturePropertyCollection { new SPFeatureProperty("Empty", ""), new SPFeatureProperty("Name", "a") };
             Assert.Equal("default", properties.Read("Empty", "default"));
-            Assert.False(properties.Write("Name", "A"));
+            Assert.False(properties.Write("Name", "a"));
             Assert.True(properties.Write("Name", "b"));
             Assert.False(properties.Write("Missing", "b"));
 

@@ -65,7 +65,7 @@ namespace Magical.Tests
         public void NewSitePageRefusesWithoutProviderOutsideTheMembersWithoutTitleAndOnATakenUrl()
         {
             string root = Farm.NewHostedRootSite(), page = "Invoke-WebRequest " + root + "_layouts/SOLLAZA/NewSPSite.aspx -User ";
-            Assert.Contains("Location   : " + root + "_layouts/Error.aspx?ErrorText=Self-service site creation is not configured", Farm.Host(page + "mia"));
+            Assert.Contains("Location   : " + root + "_layouts/Error.aspx?ErrorText=Self-service%20site%20creation%20is%20not%20configured", Farm.Host(page + "mia"));
 
             Farm.Host("New-SPUser -UserAlias mia -Web " + root + " -Group \"Root Members\"", ProviderMayCreate(Members, root, "STS#0"), "New-SPSite " + root + "sites/taken -OwnerAlias mia");
             Assert.Contains("Location   : " + root + "_layouts/AccessDenied.aspx", Farm.Host(page + "vic"));

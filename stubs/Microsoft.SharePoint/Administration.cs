@@ -231,14 +231,14 @@ namespace Microsoft.SharePoint.Administration
         public SPQuotaTemplateCollection QuotaTemplates { get; private set; }
         public List<SPWebApplication> WebApplications { get; private set; }
 
-        /// <summary>Writes each web application's web.config from its original content and its modifications.</summary>
+        /// <summary>Writes each web application's web.config from its original content and the modifications it last stored.</summary>
         public void ApplyWebConfigModifications()
         {
             foreach (SPWebApplication application in WebApplications)
             {
                 var config = new XmlDocument();
                 config.LoadXml(SPWebApplication.WebConfig);
-                foreach (SPWebConfigModification modification in application.WebConfigModifications.OrderBy(m => m.Sequence))
+                foreach (SPWebConfigModification modification in application.storedModifications.OrderBy(m => m.Sequence))
                 {
                     XmlElement node = config.SelectSingleNode(modification.Path) as XmlElement;
                     if (node == null)
@@ -304,6 +304,8 @@ namespace Microsoft.SharePoint.Administration
             SPWebService.ContentService.WebApplications.Add(this);
         }
 
+        internal List<SPWebConfigModification> storedModifications = new List<SPWebConfigModification>();
+
         internal string WebConfigPath { get { return System.IO.Path.Combine(IisSettings[SPUrlZone.Default].Path.FullName, "web.config"); } }
 
         public List<SPAlternateUrl> AlternateUrls { get; private set; }
@@ -320,9 +322,10 @@ namespace Microsoft.SharePoint.Administration
             return url.Uri;
         }
 
-        /// <summary>The web application serves every address its alternate urls name; it lives in memory, so there is nothing to write.</summary>
+        /// <summary>Stores its web.config modifications for ApplyWebConfigModifications; the rest lives in memory.</summary>
         public override void Update()
         {
+            storedModifications = WebConfigModifications.ToList();
         }
 
         public static SPWebApplication Lookup(Uri requestUri)
@@ -367,9 +370,8 @@ namespace Microsoft.SharePoint.Administration
         public ushort QuotaID { get; set; }
     }
 
-    public class SPQuotaTemplate
+    public class SPQuotaTemplate : SPQuota
     {
-        public ushort QuotaID { get; internal set; }
         public string Name { get; set; }
         public long StorageMaximumLevel { get; set; }
         public long StorageWarningLevel { get; set; }
@@ -387,16 +389,11 @@ namespace Microsoft.SharePoint.Administration
             get { return templates.FirstOrDefault(t => string.Equals(t.Name, name, StringComparison.OrdinalIgnoreCase)); }
         }
 
-        /// <summary>Adds the template, or replaces the one of the same name, which keeps its id.</summary>
+        /// <summary>Adds the template under a new id; its name must be new.</summary>
         public void Add(SPQuotaTemplate template)
         {
-            SPQuotaTemplate existing = this[template.Name];
-            if (existing != null)
-            {
-                template.QuotaID = existing.QuotaID;
-                templates[templates.IndexOf(existing)] = template;
-                return;
-            }
+            if (this[template.Name] != null)
+                throw new SPException(string.Format("A quota template named {0} already exists.", template.Name));
             template.QuotaID = (ushort)(templates.Count == 0 ? 1 : templates.Max(t => t.QuotaID) + 1);
             templates.Add(template);
         }

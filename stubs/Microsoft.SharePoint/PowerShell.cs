@@ -155,7 +155,7 @@ namespace Microsoft.SharePoint.PowerShell
                 throw new SPException(string.Format("The quota template {0} does not exist.", QuotaTemplate));
             SPSite site = SPSite.Create(application, url.AbsolutePath, Name ?? "", "", Language == 0 ? 1033 : Language, Template, OwnerAlias, SecondaryOwnerAlias);
             if (quota != null)
-                site.Quota.QuotaID = quota.QuotaID;
+                site.Quota = quota;
             WriteObject(site.Url);
         }
     }

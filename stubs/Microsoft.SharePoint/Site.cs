@@ -56,7 +56,7 @@ namespace Microsoft.SharePoint
         string serverRelativeUrl;
         SPWeb rootWeb;
         SPFeatureCollection features;
-        SPQuota quota;
+        ushort quotaId;
         internal string OwnerLogin;
         internal string SecondaryLogin;
 
@@ -88,7 +88,6 @@ namespace Microsoft.SharePoint
             this.application = application;
             this.serverRelativeUrl = serverRelativeUrl;
             features = new SPFeatureCollection(this);
-            quota = new SPQuota();
         }
 
         /// <summary>Creates a site collection at the server relative url, under one of the web application's prefixes.</summary>
@@ -132,7 +131,12 @@ namespace Microsoft.SharePoint
         public string Url { get { return MakeFullUrl(ServerRelativeUrl).TrimEnd('/'); } }
         public SPWeb RootWeb { get { return c.rootWeb; } }
         public SPFeatureCollection Features { get { return c.features; } }
-        public SPQuota Quota { get { return c.quota; } }
+        /// <summary>A copy of the site's quota: a change counts once the quota is assigned.</summary>
+        public SPQuota Quota
+        {
+            get { return new SPQuota { QuotaID = c.quotaId }; }
+            set { c.quotaId = value.QuotaID; }
+        }
         public SPUser Owner { get { return RootWeb.SiteUsers.FindUser(c.OwnerLogin) ?? new SPUser(RootWeb, c.OwnerLogin); } }
         public SPUser SecondaryContact { get { return c.SecondaryLogin == null ? null : RootWeb.SiteUsers.FindUser(c.SecondaryLogin) ?? new SPUser(RootWeb, c.SecondaryLogin); } }
 

@@ -26,7 +26,7 @@ namespace Prirolin.SharePoint
             {
                 if (isFirst)
                 {
-                    builder.Append(obj.ToString());
+                    builder.Append(obj);
                     isFirst = false;
                 }
                 else

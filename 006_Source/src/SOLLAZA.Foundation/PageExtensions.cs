@@ -17,7 +17,7 @@ namespace Prirolin.SharePoint
 
             try
             {
-                SPUtility.Redirect("Error.aspx", SPRedirectFlags.UseSource | SPRedirectFlags.DoNotEncodeUrl, HttpContext.Current, "ErrorText=" + errorMessage);
+                SPUtility.Redirect("Error.aspx", SPRedirectFlags.UseSource | SPRedirectFlags.DoNotEncodeUrl, HttpContext.Current, "ErrorText=" + SPEncode.UrlEncode(errorMessage));
             }
             catch (ThreadAbortException)
             {

@@ -17,7 +17,7 @@ namespace Prirolin.SharePoint
             // add or replace a new metadata value key
             if (properties.ContainsKey(key))
             {
-                if (string.Compare(properties[key], valueAsString, System.StringComparison.OrdinalIgnoreCase) != 0)
+                if (string.Compare(properties[key], valueAsString, System.StringComparison.Ordinal) != 0)
                 {
                     properties[key] = valueAsString;
                     return true;

@@ -25,7 +25,7 @@ namespace Prirolin.SharePoint
 
             if (property != null)
             {
-                if (property.Value.Equals(value, System.StringComparison.InvariantCultureIgnoreCase) == false)
+                if (string.Equals(property.Value, value, System.StringComparison.Ordinal) == false)
                 {
                     property.Value = value;
                     return true;

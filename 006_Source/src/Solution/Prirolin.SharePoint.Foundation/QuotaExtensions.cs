@@ -45,8 +45,8 @@ namespace Prirolin.SharePoint
 				if (quota != null)
 				{
 					Logger.L.AddInformation(Category.Administration, "Setting quota {0} at {1}", quota.Name, site.Url);
-					// Assign the Quota ID
-					site.Quota.QuotaID = quota.QuotaID;
+					// Assign the quota; the Quota property returns a copy
+					site.Quota = quota;
 				}
 			}
 		}

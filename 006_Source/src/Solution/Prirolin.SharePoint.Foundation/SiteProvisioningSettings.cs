@@ -65,7 +65,7 @@ namespace Prirolin.SharePoint
 				}
 
 				_authenticationProvidersList = new List<string>(value);
-				_authenticationProvidersList.AddRange(DefaultAuthenticationProvidersList);
+				_authenticationProvidersList.AddRange(DefaultAuthenticationProvidersList.Except(_authenticationProvidersList).ToList());
 			}
 		}
 

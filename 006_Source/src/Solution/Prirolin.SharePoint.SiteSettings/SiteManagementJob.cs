@@ -68,6 +68,8 @@ namespace Prirolin.SharePoint
 							Logger.L.AddException(Category.Administration, ex, "{0} failed at {1}: ", step.GetType().Name, site.Url);
 						}
 					}
+
+					site.Dispose();
 				}
 			}
 		}

@@ -98,7 +98,8 @@ namespace Prirolin.SharePoint
             
             const int MegaByte = 1048576;
             SPQuotaTemplate template = templates[name];
-            if (template == null)
+            bool isNew = template == null;
+            if (isNew)
             {
                 template = new SPQuotaTemplate();
             }
@@ -120,7 +121,10 @@ namespace Prirolin.SharePoint
                 template.UserCodeMaximumLevel,
                 template.InvitedUserMaximumLevel);
 
-            templates.Add(template);
+            if (isNew)
+            {
+                templates.Add(template);
+            }
         }
     }
 }

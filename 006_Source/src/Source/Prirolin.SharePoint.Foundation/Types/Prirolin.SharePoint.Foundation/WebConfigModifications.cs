@@ -156,8 +156,8 @@ namespace Prirolin.SharePoint
                 {
                     try
                     {
-                        _application.Farm.Services.GetValue<SPWebService>().ApplyWebConfigModifications();
                         _application.Update();
+                        _application.Farm.Services.GetValue<SPWebService>().ApplyWebConfigModifications();
                     }
                     catch (InvalidOperationException)
                     {

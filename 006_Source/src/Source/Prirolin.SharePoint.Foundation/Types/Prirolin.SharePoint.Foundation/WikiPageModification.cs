@@ -38,19 +38,24 @@ namespace Prirolin.SharePoint
 
         public void Commit()
         {
-            if (!_customized)
+            try
             {
-                while (_manager.WebParts.Count > 0)
+                if (!_customized)
                 {
-                    _manager.DeleteWebPart(_manager.WebParts[0]);
+                    while (_manager.WebParts.Count > 0)
+                    {
+                        _manager.DeleteWebPart(_manager.WebParts[0]);
+                    }
+
+                    _file.Item[SPBuiltInFieldId.WikiField] = ExpandTemplate();                
+                    _file.Item.Properties.Write(CustomizedKey, true.ToString());
+                    _file.Item.UpdateOverwriteVersion();
                 }
-
-                _file.Item[SPBuiltInFieldId.WikiField] = ExpandTemplate();                
-                _file.Item.Properties.Write(CustomizedKey, true.ToString());
-                _file.Item.UpdateOverwriteVersion();
             }
-
-            _manager.Dispose();
+            finally
+            {
+                _manager.Dispose();
+            }
         }
 
         public void Register(WebPart webPart, string placeholder)

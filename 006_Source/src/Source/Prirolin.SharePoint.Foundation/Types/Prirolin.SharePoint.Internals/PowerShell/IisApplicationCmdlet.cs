@@ -60,6 +60,7 @@ namespace Prirolin.SharePoint.PowerShell
                             wigServerManager.CommitChanges();
                         }
                     }
+                    wigServerManager.Dispose();
 
                     System.Threading.Thread.Sleep(2000);
 

@@ -22,7 +22,7 @@ namespace Prirolin.SharePoint.PowerShell
         [Parameter(Mandatory = true)]
         public string[] WebTemplates { get; set; }
 
-        protected override void InternalBeginProcessing()
+        protected override void InternalProcessRecord()
         {
             while (true)
             {
