@@ -52,7 +52,7 @@ namespace Magical.Host
             string file = page.Success ? page.Groups[1].Value : path;
             string actual = HttpRuntime.AppDomainAppPath;
             foreach (string segment in file.Split('/'))
-                actual = Directory.GetFileSystemEntries(actual).FirstOrDefault(e => string.Equals(Path.GetFileName(e), segment, StringComparison.OrdinalIgnoreCase)) ?? Path.Combine(actual, segment);
+                actual = (Directory.Exists(actual) ? Directory.GetFileSystemEntries(actual) : new string[0]).FirstOrDefault(e => string.Equals(Path.GetFileName(e), segment, StringComparison.OrdinalIgnoreCase)) ?? Path.Combine(actual, segment);
             file = "/" + actual.Substring(HttpRuntime.AppDomainAppPath.Length).TrimStart('/');
 
             bool post = string.Equals(Method, "POST", StringComparison.OrdinalIgnoreCase);
@@ -77,7 +77,7 @@ namespace Magical.Host
             Host.UI.WriteLine(Regex.Replace(lastPage, "(id=\"__(VIEWSTATE|EVENTVALIDATION)\" value=\")[^\"]*", "$1..."));
         }
 
-        /// <summary>The fields of the last page as a browser sends them (hidden, text, selected option), overlaid by the body's.</summary>
+        /// <summary>The fields of the last page as a browser sends them (hidden, text, checked box or radio button, selected option), overlaid by the body's.</summary>
         string FormBody()
         {
             var form = new NameValueCollection();
@@ -86,7 +86,7 @@ namespace Magical.Host
             {
                 string attributes = m.Groups[2].Value, type = Attribute(attributes, "type") ?? "text", name = Attribute(attributes, "name");
                 names.Add(name);
-                if (name == null || Regex.IsMatch(type, "^(submit|button|image|reset)$", RegexOptions.IgnoreCase) || (type == "checkbox" && !attributes.Contains("checked")))
+                if (name == null || Regex.IsMatch(type, "^(submit|button|image|reset)$", RegexOptions.IgnoreCase) || ((type == "checkbox" || type == "radio") && !attributes.Contains("checked")))
                     continue;
                 if (m.Groups[1].Value == "select")
                 {

@@ -1,3 +1,5 @@
+using System.IO;
+using Microsoft.SharePoint.Utilities;
 using Xunit;
 
 namespace Magical.Tests
@@ -106,6 +108,23 @@ namespace Magical.Tests
             output = Farm.Host(page, page + " -Method Post -Body BtnCancel=Cancel");
             Assert.Contains("value=\"P-42\"", output);
             Assert.Contains("Location   : " + site + "/_layouts/settings.aspx", output);
+        }
+
+        [Fact]
+        public void BrowserPostsTheCheckedRadioButtonOfAGroup()
+        {
+            string file = Path.Combine(SPUtility.Hive, "_layouts", "Choice.aspx"), page = "Invoke-WebRequest " + Farm.NewHostedRootSite() + "_layouts/Choice.aspx -User owner";
+            File.WriteAllText(file, "<%@ Page Language=\"C#\" %><form runat=\"server\"><asp:RadioButtonList ID=\"Choice\" runat=\"server\">" +
+                "<asp:ListItem Selected=\"True\">first</asp:ListItem><asp:ListItem>second</asp:ListItem></asp:RadioButtonList></form>");
+            try
+            {
+                string output = Farm.Host(page, page + " -Method Post");
+                Assert.Contains("value=\"first\" checked=\"checked\"", output.Substring(output.LastIndexOf("PS>")));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
     }
 }
