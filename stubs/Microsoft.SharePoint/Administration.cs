@@ -238,7 +238,7 @@ namespace Microsoft.SharePoint.Administration
             {
                 var config = new XmlDocument();
                 config.LoadXml(SPWebApplication.WebConfig);
-                foreach (SPWebConfigModification modification in application.storedModifications.OrderBy(m => m.Sequence))
+                foreach (SPWebConfigModification modification in application.StoredModifications.OrderBy(m => m.Sequence))
                 {
                     XmlElement node = config.SelectSingleNode(modification.Path) as XmlElement;
                     if (node == null)
@@ -304,7 +304,7 @@ namespace Microsoft.SharePoint.Administration
             SPWebService.ContentService.WebApplications.Add(this);
         }
 
-        internal List<SPWebConfigModification> storedModifications = new List<SPWebConfigModification>();
+        internal List<SPWebConfigModification> StoredModifications = new List<SPWebConfigModification>();
 
         internal string WebConfigPath { get { return System.IO.Path.Combine(IisSettings[SPUrlZone.Default].Path.FullName, "web.config"); } }
 
@@ -325,7 +325,7 @@ namespace Microsoft.SharePoint.Administration
         /// <summary>Stores its web.config modifications for ApplyWebConfigModifications; the rest lives in memory.</summary>
         public override void Update()
         {
-            storedModifications = WebConfigModifications.ToList();
+            StoredModifications = WebConfigModifications.ToList();
         }
 
         public static SPWebApplication Lookup(Uri requestUri)
