@@ -177,8 +177,8 @@ namespace Prirolin.SharePoint
                     {
                         try
                         {
-                            var criationData = new EventSourceCreationData(area.Name, "SharePoint Event Log") { MachineName = server.Address };
-                            EventLog.CreateEventSource(criationData);
+                            var creationData = new EventSourceCreationData(area.Name, "SharePoint Event Log") { MachineName = server.Address };
+                            EventLog.CreateEventSource(creationData);
                         }
                         catch (Exception e)
                         {

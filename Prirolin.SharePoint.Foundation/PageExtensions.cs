@@ -6,7 +6,7 @@ using System.Web;
 
 namespace Prirolin.SharePoint
 {
-    public static class PageExtensionscs
+    public static class PageExtensions
     {
         public static void ToErrorPage(this Page page, string errorMessage)
         {

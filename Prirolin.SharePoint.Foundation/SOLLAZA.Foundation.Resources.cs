@@ -379,8 +379,8 @@ namespace Prirolin.Foundation
         public static string GetString(string key)
         {
             uint lcid = (uint)Thread.CurrentThread.CurrentUICulture.LCID;
-            string var = string.Format("$Resources:{0}", key);
-            return SPUtility.GetLocalizedString(var, "SOLLAZA.Foundation", lcid);
+            string resource = string.Format("$Resources:{0}", key);
+            return SPUtility.GetLocalizedString(resource, "SOLLAZA.Foundation", lcid);
         }
     }
 }

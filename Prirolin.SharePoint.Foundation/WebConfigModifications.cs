@@ -76,11 +76,11 @@ namespace Prirolin.SharePoint
 
             Logger.L.AddInformation(Category.Configuration, "Adding HttpModule: {0}", name);
 
-            string path = string.Format("add[@name='{0}'][@type='{1}']", name, implementingType.AssemblyQualifiedName);
+            string parentKey = string.Format("add[@name='{0}'][@type='{1}']", name, implementingType.AssemblyQualifiedName);
             string key = "configuration/system.web/httpModules";
             string value = string.Format("<add name=\"{0}\" type=\"{1}\" />", name, implementingType.AssemblyQualifiedName);
 
-            AddChildNode(path, key, value);
+            AddChildNode(parentKey, key, value);
         }
         
         public void AddHttpHandler(string path, string verb, bool validate, Type implementingType)

@@ -46,25 +46,25 @@ namespace Prirolin.SharePoint.PowerShell
                     continue;
 
                 bool applied = false;
-                DateTime timeout = DateTime.Now;
+                DateTime started = DateTime.Now;
 
                 while (!applied)
                 {
-                    ServerManager wigServerManager = ServerManager.OpenRemote(server.Address);
-                    Site iisSite = wigServerManager.Sites[serverComment];
+                    ServerManager serverManager = ServerManager.OpenRemote(server.Address);
+                    Site iisSite = serverManager.Sites[serverComment];
                     if (iisSite != null)
                     {
                         applied = true;
                         if (PerformActionOnSite(iisSite, server.Address))
                         {
-                            wigServerManager.CommitChanges();
+                            serverManager.CommitChanges();
                         }
                     }
-                    wigServerManager.Dispose();
+                    serverManager.Dispose();
 
                     System.Threading.Thread.Sleep(2000);
 
-                    if (DateTime.Now > timeout.AddMinutes(2))
+                    if (DateTime.Now > started.AddMinutes(2))
                     {
                         WriteWarning(string.Format("Could not find {0} on {1}", serverComment, server.Address));
                         applied = true;
@@ -99,7 +99,7 @@ namespace Prirolin.SharePoint.PowerShell
         protected override bool PerformActionOnSite(Site site, string serverName)
         {
             var bindingInformation = string.Format("{0}:{1}:{2}", string.IsNullOrEmpty(IPAddress) ? "*" : IPAddress, Port, HostName);
-            var update = false;
+            var exists = false;
 
             this.Host.UI.WriteLine(string.Format("Updating bindings for {0} on {1}", site.Name, serverName));
             this.Host.UI.WriteLine(string.Format("Protocol: {0} BindingInformation: {1}", Protocol, bindingInformation));
@@ -108,11 +108,11 @@ namespace Prirolin.SharePoint.PowerShell
             {
                 if (binding.Protocol == Protocol && binding.BindingInformation == bindingInformation)
                 {
-                    update = true;
+                    exists = true;
                 }
             }
 
-            if (!update)
+            if (!exists)
             {
                 site.Bindings.Add(bindingInformation, Protocol);
                 return true;
