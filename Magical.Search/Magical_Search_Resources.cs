@@ -11,9 +11,7 @@ namespace Magical.Search
             uint lcid = (uint)Thread.CurrentThread.CurrentUICulture.LCID;
             string expKey = String.Format("$Resources:{0}", key);
 
-            string output = SPUtility.GetLocalizedString(expKey, "Magical.Search", lcid);
-
-            return output;
+            return SPUtility.GetLocalizedString(expKey, "Magical.Search", lcid);
         }
     }
 }

@@ -167,7 +167,7 @@ namespace Prirolin.SharePoint
         /// </summary>
         public void RegisterEventSources()
         {
-            List<SPServer> servers = new List<SPServer>((IEnumerable<SPServer>)SPFarm.Local.Servers);
+            List<SPServer> servers = new List<SPServer>(SPFarm.Local.Servers);
             servers.RemoveAll(server => server.Role == SPServerRole.Invalid);
             foreach (SPServer server in servers)
             {

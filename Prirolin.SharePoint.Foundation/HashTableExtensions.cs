@@ -21,9 +21,8 @@ namespace Prirolin.SharePoint
                 }
                 else
                 {
-                    object x = ht[key];
                     // if not equal to new value then update
-                    if (!x.Equals(value))
+                    if (!ht[key].Equals(value))
                     {
                         ht[key] = value;
                         return true;

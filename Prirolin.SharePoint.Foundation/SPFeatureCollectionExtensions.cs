@@ -12,8 +12,7 @@ namespace Prirolin.SharePoint
     {
         static public bool IsActivated(this SPFeatureCollection features, string name)
         {
-            SPFeature feature = features.FindByName(name);
-            return (feature != null);
+            return features.FindByName(name) != null;
         }
 
         static public SPFeature FindByName(this SPFeatureCollection features, string name)

@@ -25,8 +25,7 @@ namespace Prirolin.SharePoint
 
             try
             {
-                SPField field = fields[id];
-                return field;
+                return fields[id];
             }
             catch (Exception)
             {

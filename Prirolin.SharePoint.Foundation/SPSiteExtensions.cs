@@ -26,8 +26,7 @@ namespace Prirolin.SharePoint
             {
                 throw new ArgumentNullException("site");
             }
-            var u = new Uri(url);
-            return RebaseUrl(site, u).ToString();
+            return RebaseUrl(site, new Uri(url)).ToString();
         }
 
         /// <summary>

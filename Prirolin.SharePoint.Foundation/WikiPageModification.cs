@@ -78,7 +78,7 @@ namespace Prirolin.SharePoint
 
             foreach (var placeholder in _positionMapping.Keys)
             {
-                webPart = _positionMapping[placeholder] as WebPart;
+                webPart = _positionMapping[placeholder];
                 
                 content = content.Replace("[" + placeholder + "]", Render(webPart.ID));
 

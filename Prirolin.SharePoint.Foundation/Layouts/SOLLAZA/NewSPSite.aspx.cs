@@ -72,7 +72,7 @@ namespace Prirolin.SharePoint.Layouts
                 
                 if (string.IsNullOrEmpty(PeOwner.CommaSeparatedAccounts))
                 {
-                    PeOwner.CommaSeparatedAccounts = ((SPPrincipal)SPContext.Current.Web.CurrentUser).LoginName;
+                    PeOwner.CommaSeparatedAccounts = SPContext.Current.Web.CurrentUser.LoginName;
                     PeOwner.Validate();
                 }
             }
