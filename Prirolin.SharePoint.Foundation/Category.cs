@@ -5,11 +5,11 @@ namespace Prirolin.SharePoint
 	/// </summary>
 	public enum Category
 	{
-		None = 0x00,
-		Deployment = 0x64,
-		Administration = 0xc8,
-		Provisioning = 0x12c,
-		Configuration = 0x190,
-		WebPart = 0x1f4
+		None = 0,
+		Deployment = 100,
+		Administration = 200,
+		Provisioning = 300,
+		Configuration = 400,
+		WebPart = 500
 	}
 }

@@ -25,7 +25,7 @@ namespace Prirolin.SharePoint
         /// <param name="app">SPWebApplication instance</param>
         public static void ProvisionInfrastructure(this SPWebApplication app)
         {
-            if (app == default(SPWebApplication))
+            if (app == null)
             {
                 throw new ArgumentNullException("app");
             }
@@ -35,7 +35,7 @@ namespace Prirolin.SharePoint
             modifications.AddSafeControl(typeof(WebControls.WebTemplatePicker));
             modifications.Commit();
 
-            if (app.JobDefinitions.GetValue<SiteManagementJob>("sollaza-sitemanagement") == default(SPJobDefinition))
+            if (app.JobDefinitions.GetValue<SiteManagementJob>(SiteManagementJob.JobName) == null)
             {
                 var job = new SiteManagementJob(app);
                 job.Update();
@@ -48,13 +48,13 @@ namespace Prirolin.SharePoint
         /// <param name="app">SPWebApplication instance</param>
         public static void DeprovisionInfrastructure(this SPWebApplication app)
         {
-            if (app == default(SPWebApplication))
+            if (app == null)
             {
                 throw new ArgumentNullException("app");
             }
 
-            SPJobDefinition job = app.JobDefinitions.GetValue<SiteManagementJob>("sollaza-sitemanagement");
-            if (job != default(SPJobDefinition))
+            SPJobDefinition job = app.JobDefinitions.GetValue<SiteManagementJob>(SiteManagementJob.JobName);
+            if (job != null)
             {
                 job.Delete();
             }

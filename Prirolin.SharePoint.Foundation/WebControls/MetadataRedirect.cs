@@ -24,7 +24,7 @@ namespace Prirolin.SharePoint.WebControls
 				{
 					//	Add query-string parameters telling the meta-data page it's the first time
 					if(SPContext.Current.Web.AssociatedOwnerGroup.ContainsCurrentUser == true)
-						SPUtility.Redirect("SOLLAZA/SPSiteMetadata.aspx", SPRedirectFlags.CheckUrl | SPRedirectFlags.RelativeToLayoutsPage, HttpContext.Current, "First=1");
+						SPUtility.Redirect(UrlPaths.SiteMetadata, SPRedirectFlags.CheckUrl | SPRedirectFlags.RelativeToLayoutsPage, HttpContext.Current, "First=1");
 					else
 						SPUtility.Redirect("error.aspx", SPRedirectFlags.CheckUrl | SPRedirectFlags.RelativeToLayoutsPage, HttpContext.Current, "ErrorText=" + SOLLAZA_Foundation_Resources.PostProvisioning_NotComplete);
 				}
@@ -43,7 +43,7 @@ namespace Prirolin.SharePoint.WebControls
 			string path = this.Page.Request.Url.AbsolutePath;
 			StringComparison comparisonType = StringComparison.InvariantCultureIgnoreCase;
 
-			if (path.EndsWith("SOLLAZA/SPSiteMetadata.aspx", comparisonType))
+			if (path.EndsWith(UrlPaths.SiteMetadata, comparisonType))
 				return false;
 
 			if (path.EndsWith("_layouts/settings.aspx", comparisonType))

@@ -74,7 +74,7 @@ namespace Prirolin.SharePoint.Layouts
                 metadata.Update();
             }
             
-            site.Features.Deactivate("SOLLAZA.MetadataRedirect");
+            site.Features.Deactivate(FeatureName.MetadataRedirect);
             
             if (Request.QueryString["First"] == "1")
                 Page.ToCustomPage(SPContext.Current.Web.Url);
