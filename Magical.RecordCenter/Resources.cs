@@ -12,8 +12,6 @@ namespace Magical.RecordCenter {
 }
 
 namespace Magical.RecordCenter {
-    using Magical.RecordCenter;
-
     internal class Resources : Magical_RecordCenter_Resources {
     }
 }
